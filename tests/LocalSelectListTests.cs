@@ -1,6 +1,4 @@
-using Dravotra.Utilisateurs.Front.Services;
 using Dravotra.Utilisateurs.Models.Roles;
-using Xunit;
 
 namespace Tests;
 
@@ -9,7 +7,8 @@ public class LocalSelectListTests
     [Fact]
     public async Task EtatRolesAndKizeoListsAreBuiltLocally()
     {
-        var annuaire = new AnnuaireService(null!, null!, null!);
+        await using var env = await Env.Start(signIn: false);
+        var annuaire = env.Get<IAnnuaireService>();
 
         Assert.Equal([(true, "Activé"), (false, "Désactivé")],
             (await annuaire.GetEtatSelectDatas()).Select(s => (s.Value, s.DisplayName)));
