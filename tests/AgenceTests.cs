@@ -28,7 +28,7 @@ public class AgenceTests
         await using var env = await Env.Start(signIn: false);
         var agences = env.Get<IAgenceService>();
 
-        await agences.EditAgence(new AgenceFormData { Nom = "Annecy" });
+        await Assert.ThrowsAsync<HttpRequestException>(() => agences.EditAgence(new AgenceFormData { Nom = "Annecy" }));
         Assert.Equal(["Lyon", "Grenoble"], (await agences.GetAgences()).Select(a => a.Nom));
 
         await agences.EditAgence(new AgenceFormData { Nom = "Annecy" }, AdminPrincipal);

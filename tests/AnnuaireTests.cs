@@ -88,6 +88,7 @@ public class AnnuaireTests
         await annuaire.AddOrEditUser(form);
 
         Assert.Equal("P2", (await annuaire.GetUserForm("U1")).IdPoste);
+        await Assert.ThrowsAsync<HttpRequestException>(() => annuaire.AddOrEditUser(new EditUserData { Id = "U9", Nom = "Inconnu" }));
         Assert.False((await annuaire.GetExistEmail(Env.Admin, "U1")).Exist);
         Assert.True((await annuaire.GetExistEmail(Env.Admin, null!)).Exist);
         Assert.Equal(["A1", "A2"], await annuaire.GetAgenceIdsEnabledByUser("U1", "A1"));

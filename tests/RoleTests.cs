@@ -19,6 +19,8 @@ public class RoleTests
         Assert.Equal("Qhse.RAdminQhse", (await roles.GetRoleQHSEForm("U1", "A1"))?.Role);
         Assert.Equal("OMs.RUtilisateurOMs", (await roles.GetRoleOMSForm("U1", "A2"))?.Role);
         Assert.Null(await roles.GetRoleQHSEForm("U9", "A1"));
+        await Assert.ThrowsAsync<HttpRequestException>(() => roles.EditRolePortail(new EditRolePortailData { IdUser = "U9", IdAgence = "A1" }));
+        await Assert.ThrowsAsync<HttpRequestException>(() => roles.EditRoleOMS(new EditRoleOmsData { IdUser = "U9", IdAgence = "A1" }));
     }
 
     [Fact]

@@ -30,20 +30,25 @@ public class SessionTests
     /// <summary>
     /// The real login service, but for a session that expires at once.
     /// </summary>
-    private class ExpiringLoginService() : LoginService(null!, null!), ILoginService
+    private class ExpiringLoginService(int expiresInMs) : LoginService(null!, null!), ILoginService
     {
         public new Task<ConnectedUserInfo> GetConnectedUserInfo(string? identifiant = null)
-            => Task.FromResult(new ConnectedUserInfo { IsConnected = true, Expire = DateTime.UtcNow.AddMilliseconds(100) });
+            => Task.FromResult(new ConnectedUserInfo { IsConnected = true, Expire = DateTime.UtcNow.AddMilliseconds(expiresInMs) });
     }
 
-    [Fact]
-    public async Task ExpiryFaultsTheJobAndMissingRolesThrow()
+    [Theory]
+    [InlineData(100)]
+    [InlineData(-60_000)]
+    public async Task ExpiryTellsSubscribersAndFaultsTheJobAndMissingRolesThrow(int expiresInMs)
     {
-        var session = new SessionService(new ExpiringLoginService());
+        var session = new SessionService(new ExpiringLoginService(expiresInMs));
+        var expired = false;
+        session.SessionExpired += () => expired = true;
 
         await session.UpdateConnectedUserInfo();
 
         await Assert.ThrowsAsync<ExpirationSessionException>(() => ExpiryJob(session).WaitAsync(TimeSpan.FromSeconds(5)));
+        Assert.True(expired);
         Assert.Throws<InvalidOperationException>(() => session.GetRole(EDravotraTool.Portail, "A1"));
     }
 }

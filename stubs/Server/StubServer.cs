@@ -227,6 +227,11 @@ public sealed class StubServer : IAsyncDisposable
             {
                 user.Data = form;
             }
+            else
+            {
+                return Results.NotFound();
+            }
+            return Results.Ok();
         });
         annuaire.MapGet("ToggleEtatUser", (bool etat, string idUser, string idAgence) =>
         {
@@ -275,10 +280,11 @@ public sealed class StubServer : IAsyncDisposable
         group.MapPost($"EditRole{name}", (T form) =>
         {
             if (Find(form.IdUser) is not { } user)
-                return;
+                return Results.NotFound();
             user.Roles.RemoveAll(r => r.Tool == tool && r.IdentityValue == form.IdAgence);
             if (DravotraRoleFactory.GetRolesByTool(tool).FirstOrDefault(r => r.IdentityName == form.Role) is { } role)
                 user.Roles.Add(new UserRole { Tool = tool, FullName = role.GetType().FullName!, IdentityValue = form.IdAgence });
+            return Results.Ok();
         });
     }
 

@@ -29,8 +29,7 @@ namespace Dravotra.Utilisateurs.Front.Services
         }
 
         /// <summary>
-        /// Posts the form as JSON and ignores the response, so a failed status is not surfaced to
-        /// the caller.
+        /// Posts the form as JSON; a failed status is thrown to the caller as an HttpRequestException.
         /// </summary>
         public async Task EditAgence(AgenceFormData form, ClaimsPrincipal? claimsPrincipal = null)
         {
@@ -50,7 +49,7 @@ namespace Dravotra.Utilisateurs.Front.Services
             {
                 request.SetHeaders(claimsPrincipal.GenerateHeaders());
             }
-            await HttpClient.SendAsync(request.Build());
+            (await HttpClient.SendAsync(request.Build())).EnsureSuccessStatusCode();
         }
 
         public async Task<IEnumerable<AgenceViewData>> GetAgences(ClaimsPrincipal? claimsPrincipal = null)

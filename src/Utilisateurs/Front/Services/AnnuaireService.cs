@@ -293,7 +293,7 @@ namespace Dravotra.Utilisateurs.Front.Services
         }
 
         /// <summary>
-        /// The response is not inspected, so errors from the server pass silently.
+        /// An error status from the server is thrown as an HttpRequestException.
         /// </summary>
         public async Task AddOrEditUser(EditUserData user)
         {
@@ -306,7 +306,7 @@ namespace Dravotra.Utilisateurs.Front.Services
                 .SetUrl(uri)
                 .SetMethod(HttpMethod.Post)
                 .SetBody(body);
-            await HttpClient.SendAsync(request.Build());
+            (await HttpClient.SendAsync(request.Build())).EnsureSuccessStatusCode();
         }
 
         /// <summary>

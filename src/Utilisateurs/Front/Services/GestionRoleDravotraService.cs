@@ -58,8 +58,8 @@ public class GestionRoleDravotraService : IGestionRoleDravotraService
             .SetUrl(uri)
             .SetMethod(HttpMethod.Post)
             .SetBody(body);
-        // The response is not read: a failed save is not reported to the caller.
-        await _httpClient.SendAsync(req.Build());
+        // A failed save is reported to the caller as an HttpRequestException.
+        (await _httpClient.SendAsync(req.Build())).EnsureSuccessStatusCode();
     }
 
     public async Task<EditRoleOmsData?> GetRoleOMSForm(string idUser, string idAgence)
@@ -106,7 +106,7 @@ public class GestionRoleDravotraService : IGestionRoleDravotraService
             .SetUrl(uri)
             .SetMethod(HttpMethod.Post)
             .SetBody(body);
-        await _httpClient.SendAsync(req.Build());
+        (await _httpClient.SendAsync(req.Build())).EnsureSuccessStatusCode();
     }
     /// <summary>
     /// The identifiant argument is not sent; the server decides whose rights apply.
@@ -122,7 +122,7 @@ public class GestionRoleDravotraService : IGestionRoleDravotraService
             .SetUrl(uri)
             .SetMethod(HttpMethod.Post)
             .SetBody(body);
-        await _httpClient.SendAsync(req.Build());
+        (await _httpClient.SendAsync(req.Build())).EnsureSuccessStatusCode();
     }
 
     public async Task<IEnumerable<TdBEditRolePortailViewModel>> GetTdBEditRolePortailByAgence(string idAgence)

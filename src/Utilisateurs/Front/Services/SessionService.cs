@@ -19,6 +19,11 @@ public class SessionService
 
     public ConnectedUserInfo ConnectedUserInfo { get; private set; } = new ConnectedUserInfo();
 
+    /// <summary>
+    /// Raised when the session reaches its expiry time, before the job faults with the expiration exception.
+    /// </summary>
+    public event Action? SessionExpired;
+
 
     public SessionService(ILoginService loginService)
     {
@@ -41,7 +46,7 @@ public class SessionService
         _cancellationTokenSource?.Cancel();
         ConnectedUserInfo = await _loginService.GetConnectedUserInfo();
         _cancellationTokenSource = new CancellationTokenSource();
-        // The task is kept but not awaited; a fault here surfaces only on that task.
+        // The task is kept but not awaited; SessionExpired tells subscribers when the session expires.
         _expireSessionJob = ExpireSessionJob(_cancellationTokenSource.Token
                     );
     }
@@ -50,9 +55,11 @@ public class SessionService
         if (!ConnectedUserInfo.IsConnected)
             return;
 
-        // A null Expire gives a zero delay, so the job ends at once and raises the expiration
-        // exception.
+        // A null or past Expire gives a zero delay, so the job ends at once and raises the
+        // expiration exception.
         var delay = (ConnectedUserInfo.Expire ?? DateTime.UtcNow) - DateTime.UtcNow;
+        if (delay < TimeSpan.Zero)
+            delay = TimeSpan.Zero;
         try
         {
             await Task.Delay(delay, cancellationToken);
@@ -63,6 +70,7 @@ public class SessionService
         }
 
         // Reached only when the delay ran out without cancellation.
+        SessionExpired?.Invoke();
         throw new ExpirationSessionException("Veuillez-vous reconnecter !");
     }
 
