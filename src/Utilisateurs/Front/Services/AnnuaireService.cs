@@ -338,12 +338,12 @@ namespace Dravotra.Utilisateurs.Front.Services
                 .SendAsync(request.Build());
             if (!response.IsSuccessStatusCode)
             {
-                CantDisableUser cantDisabledUser;
+                CantDisableUser cantDisableUser;
                 try
                 {
                     // A body that parses as the refusal payload leads to CantDisableUserException
                     // below.
-                    cantDisabledUser = await response.ReadJsonContent<CantDisableUser>();
+                    cantDisableUser = await response.ReadJsonContent<CantDisableUser>();
                 }
                 catch
                 {
@@ -354,14 +354,14 @@ namespace Dravotra.Utilisateurs.Front.Services
                     }
                     catch
                     {
-                        var mg = await response.ReadContentAsString();
-                        errorData = new ErrorData(mg, false);
+                        var message = await response.ReadContentAsString();
+                        errorData = new ErrorData(message, false);
                     }
                     // Reached only when the refusal payload could not be read; it carries either
                     // the parsed error data or the raw text.
                     throw new ErrorDataException(errorData);
                 }
-                throw new CantDisableUserException(cantDisabledUser);
+                throw new CantDisableUserException(cantDisableUser);
             }
         }
 
