@@ -10,7 +10,7 @@ public interface IGestionRoleDravotraService
     Task<EditRoleOmsData?> GetRoleOMSForm(string idUser, string idAgence);
     Task<EditRolePortailData?> GetRolePortailForm(string idUser, string idAgence);
     Task EditRolePortail(EditRolePortailData form);
-    Task EditRoleOMS(EditRoleOmsData form, ClaimsPrincipal? identifiant = null);
+    Task EditRoleOMS(EditRoleOmsData form, ClaimsPrincipal? claimsPrincipal = null);
     Task<IEnumerable<TdBEditRolePortailViewModel>> GetTdBEditRolePortailByAgence(string idAgence);
     Task GenerateMissingRoleAndLink(string idUser);
     Task GenerateMissingApiRoles(string idUser);
@@ -18,6 +18,6 @@ public interface IGestionRoleDravotraService
     Task SyncTableauxDeBordOMS(DateTime lastUpdate);
     Task SyncUsersOms(DateTime lastUpdate);
     Task UpdateSuperviseurRightsIfNecessary(string idUser);
-    Task GestionChangementService(string userId, string agenceId, string odlIdService, string newIdService);
+    Task GestionChangementService(string userId, string agenceId, string oldIdService, string newIdService);
     Task GestionRoleManagerPortail(string idUser);
 }

@@ -109,9 +109,9 @@ public class GestionRoleDravotraService : IGestionRoleDravotraService
         (await _httpClient.SendAsync(req.Build())).EnsureSuccessStatusCode();
     }
     /// <summary>
-    /// The identifiant argument is not sent; the server decides whose rights apply.
+    /// The principal argument is not sent; the server decides whose rights apply.
     /// </summary>
-    public async Task EditRoleOMS(EditRoleOmsData form, ClaimsPrincipal? identifiant = null)
+    public async Task EditRoleOMS(EditRoleOmsData form, ClaimsPrincipal? claimsPrincipal = null)
     {
         var uri = GetBasePathController().Combine("EditRoleOMS");
         IBody body = new JsonBody()
@@ -180,7 +180,7 @@ public class GestionRoleDravotraService : IGestionRoleDravotraService
         throw new NotSupportedException();
     }
 
-    public Task GestionChangementService(string userId, string agenceId, string odlIdService, string newIdService)
+    public Task GestionChangementService(string userId, string agenceId, string oldIdService, string newIdService)
     {
         throw new NotSupportedException();
     }
