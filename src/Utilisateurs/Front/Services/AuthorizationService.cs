@@ -26,9 +26,8 @@ public class AuthorizationService : AbstractHumbabaAuthorizationService
     /// </summary>
     protected override async Task<Role[]> GetUserRoles(ClaimsPrincipal? user = null)
     {
-        var roles = _sessionService.ConnectedUserInfo.Roles
+        return _sessionService.ConnectedUserInfo.Roles
             .Select(r => DravotraRoleFactory.MakeRole(r.FullName, r.IdentityValue))
             .ToArray();
-        return roles;
     }
 }
